@@ -3,6 +3,7 @@
  * fight the way the game and the engine would call it, printing each step.
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Program
@@ -83,7 +84,7 @@ public class Program
 		{
 			Console.WriteLine("  {0}: at {1} facing {2}, state {3}, playing {4}", role.gameObject.name, role.transform.position, role.transform.forward, role.GetState(), RoleBuilder.Playing(role));
 		}
-		System.Collections.Generic.List<string> played = FightSoundManager.Instance.GetComponent<AudioSource>().played;
+		List<string> played = FightSoundManager.Instance.GetComponent<AudioSource>().played;
 		Console.WriteLine("  sounds: {0}; camera at {1}", string.Join(", ", played.GetRange(mSoundsShown, played.Count - mSoundsShown)), mCamera.position);
 		mSoundsShown = played.Count;
 	}

@@ -40,11 +40,11 @@ namespace UnityEngine
 		{
 			Time.deltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.time += Time.deltaTime;
-			foreach (GameObject go in sObjects.ToArray())
+			foreach (GameObject go in sObjects.FindAll(o => o.activeSelf))
 			{
 				foreach (Component c in go.mComponents.ToArray())
 				{
-					if (go.activeSelf && c is MonoBehaviour && ((MonoBehaviour)c).enabled)
+					if (c is MonoBehaviour && ((MonoBehaviour)c).enabled)
 					{
 						Send(c, "Update", null);
 					}

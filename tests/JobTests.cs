@@ -221,7 +221,7 @@ public class JobTests : Fight
 		Assert.False(ObjectPool.Instance.InPool(path));
 		RoleBuilder.Frames(151);
 		GameObject dust = ObjectPool.Instance.GetPool(path);
-		Assert.Equal(path, dust.name);
+		Assert.Equal(new object[] { path, true }, new object[] { dust.name, dust.activeSelf });
 		Assert.Null(ObjectPool.Instance.GetPool(path));
 		Assert.Same(IResManager.Instance.GetRes(path, "a"), IResManager.Instance.GetRes(path, "b"));
 	}
