@@ -46,10 +46,11 @@ public class DamageController : MonoBehaviour
 	public void ReleaseDamageList(int list)
 	{
 		int[] commands = { TankConst.CMD_BEATTACK, TankConst.CMD_BEATTACKBACK, TankConst.CMD_BEATTACKFLY };
+		RoleController self = GetComponent<RoleController>();
 		foreach (int id in mTargets)
 		{
 			RoleController role = RoleManager.Instance.GetRole(id);
-			if (role != null && role != GetComponent<RoleController>())
+			if (role != null && role != self)
 			{
 				role.SendCommand(commands[list - 1]);
 			}

@@ -482,18 +482,15 @@ namespace UnityEngine
 		}
 	}
 
+	// No particles are drawn, so there are none to clear or play.
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-
-		// No particles are drawn, so there are none to clear.
 		public void Clear()
 		{
 		}
 
 		public void Play()
 		{
-			isPlaying = true;
 		}
 	}
 
