@@ -221,12 +221,11 @@ public class RoleController : MonoBehaviour
 		{
 			return;
 		}
-		mMat.SetFloat ("_Factor", 1);
-		mHightLighting = true;
-		// On an inactive object no coroutine can start, so the factor stays at 1 and
-		// mHightLighting stays true.
+		// On an inactive object no coroutine can start to end the flash, so none begins.
 		if (!this.gameObject.activeSelf)
 			return;
+		mMat.SetFloat ("_Factor", 1);
+		mHightLighting = true;
 		StartCoroutine (DelayResumeHightLight ());
 	}
 
@@ -392,10 +391,10 @@ public class RoleController : MonoBehaviour
 		else if (mRoleAttackCommand == -1)
 		{
 			// During a running combo, a press only buffers the next hit, and the hit starts when
-			// the current ToStand step consumes the flag.
+			// the current ToStand step consumes the flag; attack3 buffers only for an attack4.
 			if (mState == TankConst.ROLE_ATTACK1 
 				|| mState == TankConst.ROLE_ATTACK2
-				|| mState == TankConst.ROLE_ATTACK3
+				|| (mState == TankConst.ROLE_ATTACK3 && mHasAttack4)
 				)
 			{
 				mRoleAttackCommand = 1;

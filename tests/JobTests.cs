@@ -72,6 +72,14 @@ public class JobTests : Fight
 		RoleBuilder.Event(player, "attack4", "Attack4Complete");
 		Assert.Equal("stand", Playing(player));
 		Assert.False(Tail(player).Emit);
+		RoleController three = Role(3, ROLE_PLAYER, Vector3.zero, "attack4");
+		three.SetAttackCommand();
+		RoleBuilder.Event(three, "attack1", "Attack1ToStand");
+		three.SetAttackCommand();
+		RoleBuilder.Event(three, "attack2", "Attack2ToStand");
+		three.SetAttackCommand();
+		RoleBuilder.Event(three, "attack3", "Attack3ToStand");
+		Assert.Equal(CMD_ATTACK3, three.GetState());
 	}
 
 	[Fact]
