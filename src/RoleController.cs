@@ -29,7 +29,7 @@ public class RoleController : MonoBehaviour
 	/// </summary>
 	private int mState = -1;
 
-	private int mRoleType = 1;
+	private int mRoleType = TankConst.ROLE_ENEMY;
 
 	private Animation mAnim;
 
@@ -277,7 +277,7 @@ public class RoleController : MonoBehaviour
 	public void SetRoleType(int type)
 	{
 		this.mRoleType = type;
-		this.GetComponent<DamageController> ().SetRoleType ((int)type);
+		this.GetComponent<DamageController> ().SetRoleType (type);
 
 		if (mRoleType == TankConst.ROLE_PLAYER || mRoleType == TankConst.ROLE_NPC || mRoleType == TankConst.ROLE_NPCMON)
 		{
@@ -529,8 +529,8 @@ public class RoleController : MonoBehaviour
 
 	public void SetNaveMeshDisable()
 	{
-		// Only role types 1 and 2 stop their agent here.
-		if (this.mRoleType == 1 || this.mRoleType == 2)
+		// Only enemy and boss roles stop their agent here.
+		if (this.mRoleType == TankConst.ROLE_ENEMY || this.mRoleType == TankConst.ROLE_BOSS)
 		{
 			this.GetComponent<NavMeshAgent>().Stop ();
 		}
@@ -538,7 +538,7 @@ public class RoleController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Set by DieComplete for role type 2; after that, SetCommandDie returns at once.
+	/// Set by DieComplete for a boss; after that, SetCommandDie returns at once.
 	/// </summary>
 	private bool mBossDieComplete;
 
@@ -571,9 +571,9 @@ public class RoleController : MonoBehaviour
 		{
 			return;
 		}
-		if (mRoleType == 1)
+		if (mRoleType == TankConst.ROLE_ENEMY)
 		{
-            // Role type 1 loses its NavMeshAgent for good once it dies.
+            // An enemy loses its NavMeshAgent for good once it dies.
             UnityEngine.Object.Destroy(this.GetComponent<NavMeshAgent>());
 		}
 
@@ -645,8 +645,8 @@ public class RoleController : MonoBehaviour
 			}
 		}
 		
-		// Role type 1 never queues more than the first hit on this path.
-		if (mRoleType == 1)
+		// An enemy never queues more than the first hit on this path.
+		if (mRoleType == TankConst.ROLE_ENEMY)
 		{
 			if (mCommands.Contains(TankConst.CMD_ATTACK1))
 			{
@@ -1310,9 +1310,9 @@ public class RoleController : MonoBehaviour
 
 	public void DieComplete()
 	{
-		if (this.mRoleType == 2)
+		if (this.mRoleType == TankConst.ROLE_BOSS)
 		{
-			// Role type 2 is marked finished so that later SetCommandDie calls do nothing.
+			// A boss is marked finished so that later SetCommandDie calls do nothing.
 			mBossDieComplete = true;
 		}
 		this.GetComponent<DamageController> ().SetDamageDie ();
