@@ -150,15 +150,15 @@ public class RoleController : MonoBehaviour
 
 	private bool mSuperSpeed;
 
-	public void SetSuperSpeed(bool _bool)
+	public void SetSuperSpeed(bool superSpeed)
 	{
 		// Repeated calls with the same value change nothing, so clip speeds are only reset on a
 		// real switch.
-		if (mSuperSpeed == _bool)
+		if (mSuperSpeed == superSpeed)
 		{
 			return;
 		}
-		mSuperSpeed = _bool;
+		mSuperSpeed = superSpeed;
 		if (mSuperSpeed)
 		{
 			// Turning super speed on changes clip speed only for ROLE_NPCMON (1.2), while turning
@@ -266,12 +266,12 @@ public class RoleController : MonoBehaviour
 		return mRoleType;
 	}
 
-	public void SetSound(string s1,string s2,string s3,string bs)
+	public void SetSound(string attackSound1,string attackSound2,string attackSound3,string beAttackSound)
 	{
-		this.mAttackSound1 = s1;
-		this.mAttackSound2 = s2;
-		this.mAttackSound3 = s3;
-		this.mBeAttackSound = bs;
+		this.mAttackSound1 = attackSound1;
+		this.mAttackSound2 = attackSound2;
+		this.mAttackSound3 = attackSound3;
+		this.mBeAttackSound = beAttackSound;
 	}
 
 	public void SetRoleType(int type)
@@ -343,7 +343,7 @@ public class RoleController : MonoBehaviour
 		}
 	}
 
-	private bool mNeedTranfotmate;
+	private bool mNeedFaceForward;
 	private Vector3 mForward;
 
 	public void SendCommand(int cmd)
@@ -605,21 +605,21 @@ public class RoleController : MonoBehaviour
 	private void SetCommandAttack()
 	{
 		bool needBreak = false;
-		bool needBreak2 = false;
+		bool lastHitPlaying = false;
 		// The last hit of the combo (attack4 if the model has it, otherwise attack3) cannot be
 		// interrupted by a new press.
 		if (mHasAttack4)
 		{
 			if (mState == TankConst.ROLE_ATTACK4)
 			{
-				needBreak2 = true;
+				lastHitPlaying = true;
 			}
 		}
 		else if (mState == TankConst.ROLE_ATTACK3)
 		{
-			needBreak2 = true;
+			lastHitPlaying = true;
 		}
-		if (mState == TankConst.ROLE_SKILL || mState == TankConst.CMD_STOP || mState == TankConst.CMD_BEATTACKFLY || mState == TankConst.CMD_STANDUP || mState == TankConst.CMD_ROLE_DIE ||needBreak2)
+		if (mState == TankConst.ROLE_SKILL || mState == TankConst.CMD_STOP || mState == TankConst.CMD_BEATTACKFLY || mState == TankConst.CMD_STANDUP || mState == TankConst.CMD_ROLE_DIE ||lastHitPlaying)
 		{
 			needBreak = true;
 		}
@@ -872,7 +872,7 @@ public class RoleController : MonoBehaviour
 			if (mState == TankConst.CMD_ATTACK1 || mState == TankConst.CMD_ATTACK2 || mState == TankConst.CMD_ATTACK3 || mState == TankConst.CMD_ATTACK4 )
 			{
 
-				this.mNeedTranfotmate = true;
+				this.mNeedFaceForward = true;
 				this.mForward = vec;
 			}
 			return;
@@ -1121,9 +1121,9 @@ public class RoleController : MonoBehaviour
 	private void CheckFaceForward()
 	{
 		// Applies a stored direction only once, then clears the flag.
-		if (mNeedTranfotmate)
+		if (mNeedFaceForward)
 		{
-			mNeedTranfotmate = false;
+			mNeedFaceForward = false;
 			this.transform.forward = mForward;
 		}
 	}
@@ -1420,14 +1420,14 @@ public class RoleController : MonoBehaviour
 		{
 			string abName = ComTool.GetABNameByPath (path);
 			
-			Object s1 = IResManager.Instance.GetRes(path,abName);
+			Object res = IResManager.Instance.GetRes(path,abName);
 
-			if (s1 == null)
+			if (res == null)
 			{
 				return;
 			}
 			
-			GameObject go = GameObjectTool.Instantiate(s1);
+			GameObject go = GameObjectTool.Instantiate(res);
 			if (go == null)
 				return;
 			go.transform.parent = this.transform.parent;

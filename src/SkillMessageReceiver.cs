@@ -10,10 +10,10 @@ public class SkillMessageReceiver : MonoBehaviour
 
 	private IntDelegate mTriggerExit;
 
-	public void SetCallBack(IntDelegate callback1,IntDelegate callback2)
+	public void SetCallBack(IntDelegate enterCallBack,IntDelegate exitCallBack)
 	{
-		this.mTriggerEnter = callback1;
-		this.mTriggerExit = callback2;
+		this.mTriggerEnter = enterCallBack;
+		this.mTriggerExit = exitCallBack;
 	}
 
 	void Start ()
