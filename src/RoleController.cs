@@ -36,9 +36,9 @@ public class RoleController : MonoBehaviour
 	private AnimationClip mClip;
 
 	/// <summary>
-	/// Current command, -1 when none; Update only acts while it equals CMD_MOVE.
+	/// Current command, CMD_NONE when none; Update only acts while it equals CMD_MOVE.
 	/// </summary>
-	private int mCommand = -1;
+	private int mCommand = TankConst.CMD_NONE;
 
 	/// <summary>
 	/// Buffered player attack press: 1 means the next combo hit should start when the current one
@@ -353,7 +353,7 @@ public class RoleController : MonoBehaviour
 		case TankConst.CMD_NONE:
 			
 			// CMD_NONE also drops the current command before the reset to idle.
-			mCommand = -1;
+			mCommand = TankConst.CMD_NONE;
 			mCommands.Clear();
 			SetCommandNone();
 			break;
@@ -889,7 +889,7 @@ public class RoleController : MonoBehaviour
 		
 		// Only the first move call from idle queues CMD_MOVE and starts the run clip; later calls
 		// just update the vector and speed, and mState keeps its value.
-		if ( mCommand == -1)
+		if ( mCommand == TankConst.CMD_NONE)
 		{
 			mCommands.Add(TankConst.CMD_MOVE);
 			mAnim.Play ("run");
@@ -916,7 +916,7 @@ public class RoleController : MonoBehaviour
 		StopTrail ();
 		mState = -1;
 		mCommands.Clear ();
-		mCommand = -1;
+		mCommand = TankConst.CMD_NONE;
 		
 		if (mAnim.GetClip("stand")!=null)
 		{
@@ -1220,7 +1220,7 @@ public class RoleController : MonoBehaviour
 			{
 				// An empty queue clears state and command without playing the stand clip.
 				mState = -1;
-				mCommand = -1;
+				mCommand = TankConst.CMD_NONE;
 			}
 		}
 	}
@@ -1268,7 +1268,7 @@ public class RoleController : MonoBehaviour
 			else
 			{
 				mState = -1;
-				mCommand = -1;
+				mCommand = TankConst.CMD_NONE;
 			}
 		}
 	}
@@ -1299,7 +1299,7 @@ public class RoleController : MonoBehaviour
 		if (mCommands.Count == 0)
 		{
 			mState = -1;
-			mCommand = -1;
+			mCommand = TankConst.CMD_NONE;
 		}
 	}
 	
@@ -1483,7 +1483,7 @@ public class RoleController : MonoBehaviour
 		{
 			SetCommandDie();
 		}
-		if (mCommand == -1)
+		if (mCommand == TankConst.CMD_NONE)
 			return;
 		if (mCommands.Count == 0)
 		{
